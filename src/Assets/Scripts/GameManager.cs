@@ -120,6 +120,7 @@ public class GameManager : MonoBehaviour
                     PlayerPrefs.SetInt("bestScore", score);
                 }
             }
+            delay += Time.deltaTime;
             if (delay > 1.6f && one)
             {
                 audio.Play();
