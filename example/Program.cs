@@ -121,11 +121,18 @@ public static class Program
         return t;
     }
 
-    static Collider2D MakeBox(GameObject o, float width, float height)
+    static void MakeBox(GameObject o, float width, float height)
     {
-        Collider2D box = o.AddComponent<Collider2D>();
-        box.size = new Vector2(width, height);
-        return box;
+        o.AddComponent<Collider2D>().size = new Vector2(width, height);
+    }
+
+    // A square part of a bullet prefab, moved by the prefab's Rigidbody2D.
+    static GameObject MakePart(GameObject root, string name, float size)
+    {
+        GameObject part = Make(name);
+        part.transform.parent = root.transform;
+        MakeBox(part, size, size);
+        return part;
     }
 
     // Builds the scene of that name as its objects would stand in Unity; the flags follow the name.
@@ -196,15 +203,10 @@ public static class Program
             {
                 root.AddComponent<SnailBullet>();
             }
-            GameObject bullet = Make("Bullet");
-            bullet.transform.parent = root.transform;
+            GameObject bullet = MakePart(root, "Bullet", 2);
             bullet.tag = "bullet";
-            MakeBox(bullet, 2, 2);
             bullet.AddComponent<Bullet>().PS = ps;
-            GameObject perfect = Make("Perfect");
-            perfect.transform.parent = root.transform;
-            MakeBox(perfect, 0.5f, 0.5f);
-            perfect.AddComponent<Perfect>();
+            MakePart(root, "Perfect", 0.5f).AddComponent<Perfect>();
             canon.bullet[kind] = root;
         }
 

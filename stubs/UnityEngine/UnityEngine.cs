@@ -64,15 +64,15 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * deltaTime);
             }
             Collider2D[] colliders = Object.FindObjectsOfType<Collider2D>();
+            Rigidbody2D[] bodies = colliders.Select(c => c.body).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Length; i++)
             {
                 for (int j = i + 1; j < colliders.Length; j++)
                 {
-                    Collider2D a = colliders[i], b = colliders[j];
-                    if (a.body != b.body && a.Overlaps(b))
+                    if (bodies[i] != bodies[j] && colliders[i].Overlaps(colliders[j]))
                     {
-                        now.Add((a, b));
+                        now.Add((colliders[i], colliders[j]));
                     }
                 }
             }
@@ -105,9 +105,7 @@ namespace UnityEngine
 
         internal static void Start(MonoBehaviour owner, IEnumerator body)
         {
-            var r = new Routine { owner = owner, body = body };
-            routines.Add(r);
-            Step(r);
+            Step(new Routine { owner = owner, body = body });
         }
 
         static void Step(Routine r)
