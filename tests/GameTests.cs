@@ -135,8 +135,10 @@ public class GameTests
         Assert.Equal(2, gm.heart);
         Run(3f);
         Assert.Equal(1, gm.heart);
-        Run(0.1f, Keys[Array.IndexOf(gm.InBulletCnt, 0)]);
+        Run(1.1f, Keys[Array.IndexOf(gm.InBulletCnt, 0)]);
         Assert.Equal("Score : 0", gm.FinScore.text);
+        Run(1.1f, Keys[Array.IndexOf(gm.InBulletCnt, 0)]);
+        Assert.Equal(0, gm.heart);
         Assert.Equal(100, PlayerPrefs.GetInt("bestScore"));
     }
 

@@ -295,7 +295,7 @@ public class GameManager : MonoBehaviour
 
     public void OnHit()
     {
-        if (damage)
+        if (damage && heart > 0)
         {
             heart -= 1;
             damage = false;
