@@ -29,9 +29,9 @@ public class ColorTxt : MonoBehaviour
 
     private void Awake()
     {
-        Starto();
+        StartRainbow();
     }
-    void Starto()
+    void StartRainbow()
     {
         StartCoroutine("Rainbow");
     }

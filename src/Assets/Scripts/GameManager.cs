@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 public class GameManager : MonoBehaviour
 {
-    bool one = true;
+    bool playMusic = true;
 
     public bool isStage;
     public int stageNum;
@@ -121,10 +121,10 @@ public class GameManager : MonoBehaviour
                 }
             }
             delay += Time.deltaTime;
-            if (delay > 1.6f && one)
+            if (delay > 1.6f && playMusic)
             {
                 audio.Play();
-                one = false;
+                playMusic = false;
                 delay = 0;
             }
             if (heart != 3)
