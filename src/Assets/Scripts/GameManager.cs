@@ -264,7 +264,7 @@ public class GameManager : MonoBehaviour
         if (canon.Node.Length == cnt && !canon.infinity)
         {
             gayClear.SetActive(true);
-            gotoMainManuBtn.gameObject.SetActive(true);
+            gotoMainManuBtn.SetActive(true);
         }
     }
 

@@ -72,7 +72,7 @@ public class Wall : MonoBehaviour
             tutorialText.gameObject.SetActive(true);
             if (tutorialBullet != null && trigger)
             {
-                tutorialBullet.gameObject.transform.parent.GetComponent<Rigidbody2D>().velocity *= 0.001f;
+                tutorialBullet.transform.parent.GetComponent<Rigidbody2D>().velocity *= 0.001f;
                 trigger = false;
             }
 
